@@ -1,6 +1,5 @@
-// The host's part of the scenes, which are not written: builds in code what scene 0 (the menu) and
-// scene 1 (the level) hold, with every field the scripts read set as a scene would, and tells the
-// scripts about joins, input and contacts as the engine would.
+// The host's part: builds in code what scene 0 (the menu) and scene 1 (the level) hold, as scenes are
+// not written, and tells the scripts about joins, input and contacts as the engine would.
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;

@@ -1,7 +1,5 @@
-// The start: plays one round of the game on the engine stand-in, doing the host's part. It builds
-// each scene that is asked for, drives the frame loop, and tells the scripts about a player's
-// gamepad and the engine's contacts. The stand-in prints what a player sees and hears; lines
-// starting with "*" are this example's own, for results that are a position or a state.
+// The start: plays one round on the engine stand-in, doing the host's part. Lines starting with "*"
+// are this example's own, for results that are a position or a state.
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -92,7 +92,7 @@ public class GameObject : Object
 {
     public string tag = "Untagged";
     public Transform transform;
-    internal List<Component> components = new List<Component>();
+    internal List<Component> components = new();
     bool active = true;
 
     public GameObject(string name) {
@@ -158,7 +158,7 @@ public class Component : Object
 public class Transform : Component
 {
     Transform _parent;
-    internal List<Transform> children = new List<Transform>();
+    internal List<Transform> children = new();
     public Vector3 localPosition;
     public Quaternion localRotation = Quaternion.identity;
 
@@ -205,9 +205,9 @@ public class MonoBehaviour : Component
 public static class Engine
 {
     internal const BindingFlags fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-    internal static List<GameObject> objects = new List<GameObject>();
+    internal static List<GameObject> objects = new();
     internal static List<(MonoBehaviour owner, IEnumerator routine, float at)> coroutines = new();
-    public static List<string> printed = new List<string>();
+    public static List<string> printed = new();
 
     // Awake for new scripts of active objects, then Start, Rigidbody motion, Update, coroutines whose
     // wait is over, and LateUpdate.
@@ -314,11 +314,10 @@ public struct Vector2
     public static Vector2 up => new Vector2(0, 1);
     public static Vector2 right => new Vector2(1, 0);
     // A zero vector stays zero.
-    public Vector2 normalized => x == 0 && y == 0 ? this : new Vector2(x, y) / MathF.Sqrt(x * x + y * y);
+    public Vector2 normalized => x == 0 && y == 0 ? this : new Vector2(x / MathF.Sqrt(x * x + y * y), y / MathF.Sqrt(x * x + y * y));
 
     public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
     public static Vector2 operator -(Vector2 v) => new Vector2(-v.x, -v.y);
-    public static Vector2 operator /(Vector2 v, float d) => new Vector2(v.x / d, v.y / d);
 }
 
 public struct Vector3
@@ -445,7 +444,7 @@ public class Animator : Component
 
 public class Material : Object
 {
-    Dictionary<string, Color> colors = new Dictionary<string, Color>();
+    Dictionary<string, Color> colors = new();
 
     public Color GetColor(string name) => colors.GetValueOrDefault(name);
     public void SetColor(string name, Color value) => colors[name] = value;

@@ -7,9 +7,7 @@ using Xunit;
 // The stand-in's scene is global, so the tests run one at a time, each on a fresh scene.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>
-/// One test a job of shared/JOBS.md, each on the example's level, driven as the round drives it.
-/// </summary>
+// One test a job, each on the example's level, driven as the round drives it.
 public class JobTests
 {
     internal static Level Fresh() {

@@ -4,9 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static JobTests;
 
-/// <summary>
-/// The rules and branches that the jobs rest on, grouped by script.
-/// </summary>
+// The rules and branches that the jobs rest on, grouped by script.
 public class RuleTests
 {
     // DroneControl
